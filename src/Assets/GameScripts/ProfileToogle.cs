@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ProfileToogle : MonoBehaviour
+{
+    public string id;
+}
