@@ -293,7 +293,7 @@ public class AreaController : MonoBehaviour
                 lastCompleted = idArea;
                 GameObject main;
                 MiniGame mg;
-                if (items[idArea].CompleteGP == StageItem.GAMEPLAY.MEMORY)
+                if (items[idArea].CompleteGP == AreaItem.Game_Play.memory)
                 {
                     main = Instantiate<GameObject>(memoryminigame.gameObject);
                     mg = main.GetComponent<MemoryController>();
@@ -623,7 +623,7 @@ public class AreaController : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.E) && Cheat.isActive())
         {
             dialog.gameObject.SetActive(true);
-            dialog.PlayStory("Ending2");
+            dialog.PlayStory("EndCase");
         }
 
         if (Input.GetMouseButtonDown(0))
@@ -688,7 +688,7 @@ public class AreaController : MonoBehaviour
             Data.instance.activeProfile.CurrentCase.currentArea = area.ID;
             Data.instance.activeProfile.CurrentCase.CurrentArea.currentStage = stage.ID;
             print(area.ID + "-" + stage.ID);
-            if (stage.Game_play == StageItem.GAMEPLAY.HIDE_OBJ)
+            if (stage.Game_play == StageItem.Game_Play.hidden_object)
             {
                 Vector3 dest = area.transform.Find("light").position;
                 dest.z = Camera.main.transform.position.z;

@@ -16,6 +16,7 @@ public class AnimationEvent : MonoBehaviour {
 	}
 
 	public void next(){
+		story.NextText();
 	}
 
 	public void tree(int idTree, int speed){

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class Highscore
+{
+    public string name;
+    public int score;
+}
