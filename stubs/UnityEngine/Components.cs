@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: renderers, camera, 2D colliders, animation, particles and audio.
 // Nothing is drawn or heard: each keeps only the state the scripts read.
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace UnityEngine
 {
@@ -96,7 +97,7 @@ namespace UnityEngine
         void Heard(AudioClip played)
         {
             if (played != null && volume > 0)
-                Engine.Write("sound " + played.name);
+                Engine.Write("sound " + played.name + (volume < 1 ? " at " + volume.ToString("0.##", CultureInfo.InvariantCulture) : ""));
         }
     }
 
