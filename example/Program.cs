@@ -27,6 +27,7 @@ static class Program
         Engine.Log += Console.WriteLine;
         Scenes.Register();
         Engine.LoadScene(scene);
+        Engine.Step();
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
             Run(line.Trim());
@@ -169,7 +170,7 @@ static class Program
         }
         foreach (GameObject root in Engine.Roots())
             foreach (T c in root.GetComponentsInChildren<T>())
-                if (c.name == name)
+                if (c.name == name && c.gameObject.activeInHierarchy)
                     return c;
         Console.WriteLine("not found: " + name);
         return null;
@@ -186,10 +187,10 @@ static class Program
         foreach (GameObject root in Engine.Roots())
         {
             foreach (Text t in root.GetComponentsInChildren<Text>())
-                if (t.enabled && t.color.a > 0 && t.text != "")
+                if (t.enabled && t.gameObject.activeInHierarchy && t.color.a > 0 && t.text != "")
                     Console.WriteLine("text " + PathOf(t.transform) + ": " + t.text.Replace('\n', ' '));
             foreach (TextMesh t in root.GetComponentsInChildren<TextMesh>())
-                if (t.color.a > 0 && t.text != "" && (t.GetComponent<MeshRenderer>() == null || t.GetComponent<MeshRenderer>().enabled))
+                if (t.gameObject.activeInHierarchy && t.color.a > 0 && t.text != "" && (t.GetComponent<MeshRenderer>() == null || t.GetComponent<MeshRenderer>().enabled))
                     Console.WriteLine("text " + PathOf(t.transform) + ": " + t.text.Replace('\n', ' '));
         }
         string saved = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");

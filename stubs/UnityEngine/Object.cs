@@ -182,15 +182,16 @@ namespace UnityEngine
             return list.ToArray();
         }
 
+        // The object itself, then its children depth first; below it, active ones only unless
+        // asked (the scripts look into panels before they show them).
         static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
         {
-            if (!includeInactive && !go.activeInHierarchy)
-                return;
             foreach (Component c in go.components)
                 if (c is T && !c.destroyed)
                     list.Add((T)(object)c);
             foreach (Transform child in go.transform.children)
-                Collect(child.gameObject, includeInactive, list);
+                if (includeInactive || child.gameObject.activeSelf)
+                    Collect(child.gameObject, includeInactive, list);
         }
 
         public static GameObject Find(string name)
