@@ -73,8 +73,7 @@ public class CaseTests
         Assert.DoesNotContain("text Dialog", shows[2]);
         Assert.Contains("sound cring", shows[2]);
 
-        // back in the office with the first stage won (3 of 12 stars). (After the opening chat of a
-        // new profile, a hover throws: CaseController.Start looked up the hidden description's text.)
+        // back in the office with the first stage won (3 of 12 stars)
         shows = Shows(Play.Run(Saved(Progress.Value[0]), "CaseScene", "wait 1", "hover CaseController/Case1", "show",
             "click CaseController/Case1", "wait 1", "show", "click CaseController/Case1/Notebook/notebook/back", "wait 1",
             "click CaseController/Case2", "wait 1", "show", "click CaseController/Case1", "wait 1",

@@ -97,10 +97,10 @@ public class StageTests
     public void MissesInARowBringAPenaltyThatIgnoresClicks()
     {
         // closing the tutorial is a miss too; after 2 s the count starts again; the fifth miss in
-        // a row brings the penalty, and the sixth is not heard
+        // a row brings the penalty, and the sixth is not heard; 5 s later misses count again
         string miss = "click " + Items.TrimEnd('/');
-        string output = Reach(Play.Folder(), "wait 1.1", "click Tutorials/Tutorial1", "wait 2", miss, miss, miss, miss, "wait 2", miss, miss, miss, miss, miss, miss);
-        Assert.Equal(1 + 4 + 5, Regex.Matches(output, "sound nomatch").Count);
+        string output = Reach(Play.Folder(), "wait 1.1", "click Tutorials/Tutorial1", "wait 2", miss, miss, miss, miss, "wait 2", miss, miss, miss, miss, miss, miss, "wait 5", miss);
+        Assert.Equal(1 + 4 + 5 + 1, Regex.Matches(output, "sound nomatch").Count);
     }
 
     [Fact]

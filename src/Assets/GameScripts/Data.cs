@@ -33,35 +33,18 @@ public class Data
 
     static Data Read()
     {
-        Data result = null;
+        Data result = new Data();
         string json = PlayerPrefs.GetString(DATA_KEY, string.Empty);
         if (!string.IsNullOrEmpty(json))
         {
             result = JsonUtility.FromJson<Data>(json);
         }
-        if (result == null)
-        {
-            result = new Data();
-        }
-        if (result.listProfiles == null)
-        {
-            result.listProfiles = new string[0];
-        }
-        if (result.listHighScore == null)
-        {
-            result.listHighScore = new Highscore[0];
-        }
 
-        result.activeProfile = null;
-        if (result.activeIndex >= 0 && result.activeIndex < result.listProfiles.Length)
+        if (result.activeIndex >= 0)
         {
             result.activeProfile = ReadProfile(result.listProfiles[result.activeIndex]);
         }
         else
-        {
-            result.activeIndex = -1;
-        }
-        if (result.activeProfile == null)
         {
             result.activeProfile = new Profile();
         }
@@ -70,32 +53,13 @@ public class Data
 
     static Profile ReadProfile(string name)
     {
-        Profile p = null;
-        string json = PlayerPrefs.GetString(PROFILE_KEY + name, string.Empty);
-        if (!string.IsNullOrEmpty(json))
-        {
-            p = JsonUtility.FromJson<Profile>(json);
-        }
-        if (p == null)
-        {
-            p = new Profile();
-        }
+        Profile p = JsonUtility.FromJson<Profile>(PlayerPrefs.GetString(PROFILE_KEY + name, "{}"));
         p.name = name;
-        if (p.cases == null)
-        {
-            p.cases = new Case[0];
-        }
-        if (p.tutorials == null)
-        {
-            p.tutorials = new List<int>();
-        }
         return p;
     }
 
     public bool HasProfile(string name)
     {
-        if (string.IsNullOrEmpty(name))
-            return false;
         return Array.IndexOf(listProfiles, name) >= 0;
     }
 
@@ -142,7 +106,7 @@ public class Data
         PlayerPrefs.DeleteKey(PROFILE_KEY + name);
 
         List<Highscore> scores = new List<Highscore>(listHighScore);
-        scores.RemoveAll(h => h == null || h.name == name);
+        scores.RemoveAll(h => h.name == name);
         listHighScore = scores.ToArray();
 
         if (activeProfile != null && activeProfile.name == name)
@@ -162,13 +126,7 @@ public class Data
         else
             activeIndex = Array.IndexOf(listProfiles, activeProfile.name);
 
-        List<Highscore> scores = new List<Highscore>();
-        foreach (Highscore h in listHighScore)
-        {
-            if (h != null && HasProfile(h.name) && !scores.Exists(s => s.name == h.name))
-                scores.Add(h);
-        }
-        listHighScore = scores.OrderByDescending(h => h.score).ToArray();
+        listHighScore = listHighScore.OrderByDescending(h => h.score).ToArray();
 
         PlayerPrefs.SetString(DATA_KEY, JsonUtility.ToJson(this));
         PlayerPrefs.Save();
@@ -183,27 +141,19 @@ public class Data
         PlayerPrefs.SetString(PROFILE_KEY + activeProfile.name, JsonUtility.ToJson(activeProfile));
 
         int total = 0;
-        if (activeProfile.cases != null)
+        foreach (Case c in activeProfile.cases)
         {
-            foreach (Case c in activeProfile.cases)
+            foreach (Area a in c.areas)
             {
-                if (c == null || c.areas == null)
-                    continue;
-                foreach (Area a in c.areas)
+                foreach (Stage s in a.stages)
                 {
-                    if (a == null || a.stages == null)
-                        continue;
-                    foreach (Stage s in a.stages)
-                    {
-                        if (s != null)
-                            total += s.HighScore;
-                    }
+                    total += s.HighScore;
                 }
             }
         }
 
         List<Highscore> scores = new List<Highscore>(listHighScore);
-        Highscore entry = scores.Find(h => h != null && h.name == activeProfile.name);
+        Highscore entry = scores.Find(h => h.name == activeProfile.name);
         if (entry == null)
         {
             entry = new Highscore();

@@ -46,13 +46,11 @@ public class Profile
 
     public bool TutorialShown(int id)
     {
-        return tutorials != null && tutorials.Contains(id);
+        return tutorials.Contains(id);
     }
 
     public void SetTutorial(int id)
     {
-        if (tutorials == null)
-            tutorials = new List<int>();
         if (!tutorials.Contains(id))
             tutorials.Add(id);
         Data.instance.Save();
@@ -60,7 +58,7 @@ public class Profile
 
     public void UnlockNextCase(int caseID)
     {
-        if (cases != null && caseID >= 0 && caseID + 1 < cases.Length)
+        if (caseID + 1 < cases.Length)
         {
             cases[caseID + 1].isOpen = true;
         }

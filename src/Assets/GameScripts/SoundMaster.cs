@@ -37,15 +37,13 @@ public class SoundMaster : MonoBehaviour
         voice.volume = sfx.volume;
 
         clips = Resources.LoadAll<AudioClip>("Sounds");
-        if (clips == null)
-            clips = new AudioClip[0];
     }
 
     AudioClip findClip(string name)
     {
         foreach (AudioClip clip in clips)
         {
-            if (clip != null && string.Equals(clip.name, name, StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(clip.name, name, StringComparison.OrdinalIgnoreCase))
                 return clip;
         }
         return null;
