@@ -47,7 +47,7 @@ namespace UnityEngine
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            return new Sprite { bounds = new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)) };
+            return new Sprite { bounds = new Bounds { size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0) } };
         }
     }
 
@@ -107,7 +107,7 @@ namespace UnityEngine
         public int sortingOrder;
         public string sortingLayerName = "Default";
 
-        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+        public virtual Bounds bounds { get { return new Bounds(); } }
     }
 
     public class SpriteRenderer : Renderer
@@ -120,7 +120,7 @@ namespace UnityEngine
             get
             {
                 Vector3 size = sprite == null ? Vector3.zero : Vector3.Scale(sprite.bounds.size, transform.lossyScale);
-                return new Bounds(transform.position, size);
+                return new Bounds { size = size };
             }
         }
     }
@@ -137,16 +137,12 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying;
-
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 

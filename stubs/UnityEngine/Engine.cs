@@ -56,11 +56,6 @@ namespace UnityEngine
             scenes.Add(new KeyValuePair<string, Action>(name, build));
         }
 
-        internal static string SceneName(int index)
-        {
-            return index >= 0 && index < scenes.Count ? scenes[index].Key : "";
-        }
-
         internal static int activeSceneIndex { get { return activeScene; } }
 
         internal static void RequestScene(int index)
@@ -338,7 +333,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Return, Space, E, M, N, O, Alpha1, Alpha2, Alpha3, Alpha4, KeypadEnter, Home, End, F1
+        Return, Space, E, M, N, O, Alpha1, Alpha2, Alpha3, Alpha4, KeypadEnter, Home, End, F1
     }
 
     public static class Input
@@ -405,7 +400,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public int buildIndex;
-        public string name { get { return Engine.SceneName(buildIndex); } }
     }
 
     public static class SceneManager

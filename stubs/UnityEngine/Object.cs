@@ -50,11 +50,6 @@ namespace UnityEngine
             return base.GetHashCode();
         }
 
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return Instantiate(original, null);

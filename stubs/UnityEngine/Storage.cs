@@ -38,7 +38,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out e) && e.ValueKind == kind ? e.Deserialize<T>() : defaultValue;
         }
 
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue, JsonValueKind.String); }

@@ -37,7 +37,7 @@ namespace UnityEngine
                 parentValue.children[parentValue.children.IndexOf(old)] = this;
         }
 
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get
             {

@@ -7,9 +7,6 @@ using UnityEngine.Events;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-
     // A call bound in the scene: a method of an object, by name, with an optional object argument.
     [Serializable]
     public class PersistentCall
@@ -23,59 +20,40 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         public List<PersistentCall> calls = new List<PersistentCall>();
-        [NonSerialized] protected List<Delegate> listeners;
 
         public void AddPersistentListener(Object target, string methodName, Object argument = null)
         {
             calls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
-        protected void Call(object[] dynamicArgs)
+        // Each bound method takes its own argument, else the event's, else none.
+        protected void Call(object[] eventArgs)
         {
             foreach (PersistentCall call in calls.ToArray())
             {
                 if (call.target == null)
                     continue;
-                object[] args = call.argument != null ? new object[] { call.argument } : dynamicArgs;
+                object[] args = call.argument != null ? new object[] { call.argument } : eventArgs;
                 MethodInfo m = call.target.GetType().GetMethod(call.methodName, Array.ConvertAll(args, a => a.GetType()));
                 if (m == null)
                 {
                     args = new object[0];
                     m = call.target.GetType().GetMethod(call.methodName, Type.EmptyTypes);
                 }
-                try
-                {
-                    m.Invoke(call.target, args);
-                }
-                catch (TargetInvocationException e)
-                {
-                    Debug.LogException(e.InnerException);
-                }
+                Engine.Guard(() => m.Invoke(call.target, args));
             }
-            if (listeners != null)
-                foreach (Delegate d in listeners.ToArray())
-                    d.DynamicInvoke(dynamicArgs);
-        }
-
-        protected void Listen(Delegate d)
-        {
-            if (listeners == null)
-                listeners = new List<Delegate>();
-            listeners.Add(d);
         }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call) { Listen(call); }
         public void Invoke() { Call(new object[0]); }
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) { Listen(call); }
         public void Invoke(T0 arg0) { Call(new object[] { arg0 }); }
     }
 }
