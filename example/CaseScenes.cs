@@ -92,16 +92,17 @@ static partial class Scenes
         Build.Obj("skip", 7.5f, -4.5f, -1, chat).Box(2, 1);
         chat.SetActive(false);
 
-        var items = new AreaItem[2];
-        for (int i = 0; i < 2; i++)
+        var items = new AreaItem[4];
+        for (int i = 0; i < 4; i++)
         {
-            GameObject area = Build.Obj("Area" + (i + 1), i * 8 - 4, 0, 0, root);
+            GameObject area = Build.Obj("Area" + (i + 1), i * 4.4f - 6.6f, 0, 0, root);
             area.Sprite();
-            area.Box(6, 6);
-            items[i] = area.Add<AreaItem>().Set("completeGP", i == 0 ? AreaItem.Game_Play.memory : AreaItem.Game_Play.puzzle)
+            area.Box(4, 4);
+            items[i] = area.Add<AreaItem>().Set("completeGP", i % 2 == 0 ? AreaItem.Game_Play.memory : AreaItem.Game_Play.puzzle)
                 .Set("starNeeds", i * 2);
             items[i].bgDark = Build.Blank();
             items[i].bgLight = Build.Blank();
+            items[i].puzzlePieces = Build.Blanks(4);
             TextMesh desc = Build.Obj("Desc", 0, -2.5f, -0.2f, area).Label();
             desc.color = new Color(1, 1, 1, 0);
             Hidden(desc.gameObject.Sprite());
@@ -126,7 +127,6 @@ static partial class Scenes
         }
         items[0].tut1 = Build.Obj("tut1", 0, 3.2f, -0.6f, items[0].gameObject).transform;
         items[0].tut2 = Build.Obj("tut2", 0, 2.2f, -0.6f, items[0].gameObject).transform;
-        items[1].puzzlePieces = Build.Blanks(4);
 
         controller.Set("items", items).Set("ui", new[] { sheet, menu }).Set("sheet", sheet.Box(1.5f, 1.5f))
             .Set("menu", menu.Box(1.5f, 1.5f)).Set("caseID", caseId).Set("uncompleteSp", Build.Blank())
@@ -169,20 +169,20 @@ static partial class Scenes
         Build.Obj("photo", -3, 2, -0.1f, book).Sprite();
         Build.Obj("progress", 3, 2, -0.1f, book).Label();
         Build.Obj("percentage", 3, 1.5f, -0.1f, book).Label();
-        var conclusions = new[] { "finalconclusion", "conclusion1", "conclusion2" };
-        for (int c = 0; c < 3; c++)
+        var conclusions = new[] { "finalconclusion", "conclusion1", "conclusion2", "conclusion3", "conclusion4" };
+        for (int c = 0; c < 5; c++)
         {
-            GameObject conclusion = Build.Obj(conclusions[c], c * 2 - 2, -2, -0.1f, book);
+            GameObject conclusion = Build.Obj(conclusions[c], c * 1.5f - 3, -2, -0.1f, book);
             conclusion.Sprite();
             if (particles)
                 Build.Obj("particle", 0, 0, -0.1f, conclusion).Add<ParticleSystem>();
             conclusion.SetActive(false);
         }
-        for (int a = 1; a <= 2; a++)
+        for (int a = 1; a <= 4; a++)
             for (int s = 1; s <= 2; s++)
             {
                 GameObject stage = Build.Obj("Area" + a + "/Stage" + s, s - 1.5f, 0, 0, book);
-                stage.transform.parent.localPosition = new Vector3(a * 3 - 4.5f, 0, -0.1f);
+                stage.transform.parent.localPosition = new Vector3(a * 2.2f - 5.5f, 0, -0.1f);
                 stage.Sprite();
                 for (int k = 1; k <= 3; k++)
                     Build.Obj("star/" + k, k * 0.3f - 0.6f, 0.5f, -0.1f, stage);

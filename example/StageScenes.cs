@@ -79,7 +79,7 @@ static partial class Scenes
         }
 
         manager.Set("textList", list).Set("hintText", Build.Ui("Hint/Count", inGame).Add<Text>())
-            .Set("timerText", Build.Ui("Timer", inGame).Add<Text>()).Set("gameplayPrefabs", StagePrefabs(8))
+            .Set("timerText", Build.Ui("Timer", inGame).Add<Text>()).Set("gameplayPrefabs", StagePrefabs(16))
             .Set("inGamePanel", inGame).Set("pinaltyPanel", penalty).Set("winPanel", win)
             .Set("magnifyPanel", magnifyPanel).Set("cameraPanel", cameraPanel).Set("pausePanel", pause)
             .Set("ghostFound", found).Set("ghostcapture", Build.Blank()).Set("evidencesp", Build.Blank())
@@ -96,8 +96,9 @@ static partial class Scenes
         Build.Button("Canvas/Next", checking, "next");
     }
 
-    // The first count stage prefabs, in the order case, area, stage (two of each), sharing the
-    // particle prefabs; each has six items (the first the evidence) and two hidden ghosts.
+    // The first count stage prefabs, in the order case, area, stage (two cases, four areas a case, two
+    // stages an area), sharing the particle prefabs; each has six items (the first the evidence) and
+    // two hidden ghosts.
     static GameObject[] StagePrefabs(int count)
     {
         GameObject correct = Build.Obj("CorrectParticle");
@@ -113,7 +114,7 @@ static partial class Scenes
         var stages = new GameObject[count];
         for (int k = 0; k < count; k++)
         {
-            GameObject stage = Build.Obj("Stage" + (k / 4 + 1) + "-" + (k / 2 % 2 + 1) + "-" + (k % 2 + 1));
+            GameObject stage = Build.Obj("Stage" + (k / 8 + 1) + "-" + (k / 2 % 4 + 1) + "-" + (k % 2 + 1));
             HiddenObjectController controller = stage.Add<HiddenObjectController>();
             var items = new Item[ItemPlaces.Length];
             for (int i = 0; i < items.Length; i++)
@@ -130,7 +131,7 @@ static partial class Scenes
                 ghost.Add<Ghost>();
                 ghost.SetActive(false);
             }
-            controller.Set("caseID", k / 4).Set("areaID", k / 2 % 2).Set("stageID", k % 2).Set("evidencefound", Build.Blank())
+            controller.Set("caseID", k / 8).Set("areaID", k / 2 % 4).Set("stageID", k % 2).Set("evidencefound", Build.Blank())
                 .Set("items", items).Set("items_number", 5).Set("hint_number", 3)
                 .Set("correctParticle", correct).Set("starPrefabs", star).Set("hintParticle", hint);
             Engine.Prefab(stage);

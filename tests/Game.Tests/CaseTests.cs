@@ -12,7 +12,8 @@ public class CaseTests
 
     // Progress won by playing a new profile ANN (with Cheat.txt, Space wins a stage): [0] stage 1
     // of area 1 won and its evidence shown; [1] back from the last stage of area 1; [2] area 1
-    // concluded (memory game skipped), back from the last stage of area 2.
+    // concluded (memory game skipped), back from the last stage of area 2; [3] areas 2 and 3
+    // concluded, back from the last stage of area 4.
     static readonly Lazy<string[]> Progress = new Lazy<string[]>(() =>
     {
         string[][] plays =
@@ -20,8 +21,8 @@ public class CaseTests
             new[] { "wait 1", "type ANN", "button Ok New Button", "wait 1", "scene CaseScene", "scene AreaScene", "click " + Map + "Dialog/skip",
                 "wait 0.6" }.Concat(Win(1, 1, "click Tutorials/Tutorial1")).Append("wait 8").ToArray(),
             Win(1, 2, "click Tutorials/Tutorial2"),
-            new[] { "wait 13", "click Memory(Clone)/skip", "wait 8", "click " + Map + "Dialog/skip", "wait 9" }
-                .Concat(Win(2, 1, "click Stage1-2-1(Clone)/ghostTut", "wait 4")).Append("wait 8").Concat(Win(2, 2)).ToArray()
+            Conclude("Memory", 2, "click Stage1-2-1(Clone)/ghostTut", "wait 4"),
+            Conclude("Puzzle", 3).Concat(Conclude("Memory", 4)).ToArray()
         };
         var dirs = new string[plays.Length];
         for (int i = 0; i < plays.Length; i++)
@@ -31,6 +32,13 @@ public class CaseTests
         }
         return dirs;
     });
+
+    // The conclusion of the area before (its minigame and chat skipped), then both stages of the area won.
+    static string[] Conclude(string game, int area, params string[] tutorial)
+    {
+        return new[] { "wait 13", "click " + game + "(Clone)/skip", "wait 8", "click " + Map + "Dialog/skip", "wait 9" }
+            .Concat(Win(area, 1, tutorial)).Append("wait 8").Concat(Win(area, 2)).ToArray();
+    }
 
     static string[] Win(int area, int stage, params string[] tutorial)
     {
@@ -79,8 +87,8 @@ public class CaseTests
             "click CaseController/Case2", "wait 1", "show", "click CaseController/Case1", "wait 1",
             "click CaseController/Case1/Notebook/notebook/play", "wait 0.9", "show", "wait 0.2"));
         Assert.Contains("text CaseController/Description: Case 1. The Harlow House.", shows[0]);
-        Assert.Contains("text CaseController/Case1/Notebook/notebook/progress: 3/12", shows[1]);
-        Assert.Contains("text CaseController/Case1/Notebook/notebook/percentage: 25 %", shows[1]);
+        Assert.Contains("text CaseController/Case1/Notebook/notebook/progress: 3/24", shows[1]);
+        Assert.Contains("text CaseController/Case1/Notebook/notebook/percentage: 12 %", shows[1]);
         Assert.DoesNotContain("text CaseController", shows[2]);
         Assert.DoesNotContain("scene AreaScene", shows[3]);
         Assert.Contains("scene AreaScene", shows[4]);
@@ -94,22 +102,24 @@ public class CaseTests
             "click " + Map + "sheet", "wait 1", "show", "click " + Map + "note/notebook/back", "wait 1", "show", "click " + Map + "menu", "wait 1"));
         Assert.Contains("text " + Map + "Dialog/Anna/text: This is my grandmother's house.", shows[0]);
         Assert.Contains("text " + Map + "Area2/light/lock/lock: Earn 2 more", shows[1]);
+        Assert.Contains("text " + Map + "Area4/light/lock/lock: Earn 6 more", shows[1]);
         Assert.DoesNotContain("Desc", shows[1]);
         Assert.Contains("text " + Map + "Area1/Desc: The Harlow house.", shows[2]);
         Assert.Contains("text " + Map + "Area1/Stage1/score: 0", shows[2]);
         Assert.DoesNotContain("Stage2/score", shows[2]);
-        Assert.Contains("text " + Map + "note/notebook/progress: 0/12", shows[3]);
+        Assert.Contains("text " + Map + "note/notebook/progress: 0/24", shows[3]);
         Assert.DoesNotContain("notebook", shows[4]);
         Assert.Contains("scene CaseScene", shows[5]);
 
-        // back after the first stage won: its high score, the second stage now open, area 2 open (3 stars)
+        // back after the first stage won: its high score, the second stage now open, area 2 open (3 stars), area 3 not
         string dir = Saved(Progress.Value[0]);
         shows = Shows(Play.Run(dir, "AreaScene", "wait 0.5", "click " + Map + "Area1", "wait 1", "show",
             "click " + Map + "Area1/Stage1", "wait 1.7", "show"));
         int high = Profile(dir).GetProperty("cases")[0].GetProperty("areas")[0].GetProperty("stages")[0].GetProperty("highScore").GetInt32();
         Assert.Contains("text " + Map + "Area1/Stage1/score: " + high + "\n", shows[0]);
         Assert.Contains("text " + Map + "Area1/Stage2/score: 0", shows[0]);
-        Assert.DoesNotContain("Earn", shows[0]);
+        Assert.DoesNotContain("Area2/light/lock/lock", shows[0]);
+        Assert.Contains("text " + Map + "Area3/light/lock/lock: Earn 1 more", shows[0]);
         Assert.Contains("scene InGameHiddenObject", shows[1]);
     }
 
@@ -121,8 +131,8 @@ public class CaseTests
             "click Memory(Clone)/Card4", "wait 1", "click Memory(Clone)/Card2", "wait 1", "click Memory(Clone)/Card3", "wait 10", "show",
             "click " + Map + "Dialog", "wait 1.2", "click " + Map + "Dialog", "wait 1.2", "click " + Map + "Dialog", "wait 8", "show"));
         Assert.Contains("sound evidencefound", shows[0]);
-        Assert.Contains("text " + Map + "note/notebook/progress: 6/12", shows[0]);
-        Assert.Contains("text " + Map + "note/notebook/percentage: 50 %", shows[0]);
+        Assert.Contains("text " + Map + "note/notebook/progress: 6/24", shows[0]);
+        Assert.Contains("text " + Map + "note/notebook/percentage: 25 %", shows[0]);
         Assert.DoesNotContain("percament", shows[0]);
         Assert.Contains("percament", shows[1]);
         Assert.Contains("text " + Map + "Dialog/Ester/text: These letters were hidden behind the mirror.", shows[1]);
@@ -133,7 +143,7 @@ public class CaseTests
         Assert.False(Profile(dir).GetProperty("cases")[0].GetProperty("isComplete").GetBoolean());
 
         // the last area of case 1: Case Cleared, the final conclusion, the closing chat, case 2 opened
-        dir = Saved(Progress.Value[2]);
+        dir = Saved(Progress.Value[3]);
         string[] end = { "wait 12", "click Puzzle(Clone)/skip", "wait 8", "click " + Map + "Dialog", "wait 1.2", "click " + Map + "Dialog",
             "wait 1.2", "click " + Map + "Dialog", "wait 34", "show", "click " + Map + "Dialog", "wait 1.2", "click " + Map + "Dialog", "wait 1.5" };
         shows = Shows(Play.Run(dir, "AreaScene", end));
@@ -146,7 +156,7 @@ public class CaseTests
 
         // the last case: the ending is due, and the office plays the ending chat, then EndingStory (case 2
         // brought by hand to where case 1 stood: playing it would take minutes of game time)
-        dir = Saved(Progress.Value[2]);
+        dir = Saved(Progress.Value[3]);
         JsonObject prefs = JsonNode.Parse(Play.Saved(dir)).AsObject(), last = JsonNode.Parse((string)prefs["profile_ANN"]).AsObject();
         last["cases"][1] = last["cases"][0].DeepClone();
         last["cases"][0]["isComplete"] = true;
@@ -190,7 +200,8 @@ public class CaseTests
     {
         string[] keys = { "wait 2.5", "click Dialog/skip", "scene CaseScene", "key O", "wait 2.5", "show", "key E", "wait 2.5", "show",
             "key M", "scene CaseScene", "key N", "scene AreaScene", "click " + Map + "Dialog/skip", "wait 1", "key Alpha1", "wait 1.5", "show",
-            "key Alpha2", "wait 1.5", "show", "key O", "wait 1.5", "show", "key E", "wait 1.5", "show", "click " + Map + "Dialog",
+            "key Alpha2", "wait 1.5", "show", "key Alpha3", "wait 1.5", "show",
+            "key Alpha4", "wait 1.5", "show", "key O", "wait 1.5", "show", "key E", "wait 1.5", "show", "click " + Map + "Dialog",
             "wait 1.2", "click " + Map + "Dialog", "wait 1" };
         string output = Play.Run(Play.Folder(true), "CaseScene", keys);
         string[] shows = Shows(output);
@@ -200,8 +211,10 @@ public class CaseTests
         Assert.Contains("scene EndingStory", shows[2]);
         Assert.Contains("text " + Map + "Dialog/Ester/text: These letters were hidden", shows[2]);
         Assert.Contains("text " + Map + "Dialog/Ester/text: The box under the oak", shows[3]);
-        Assert.Contains("text " + Map + "Dialog/Anna/text: This is my grandmother's house.", shows[4]);
-        Assert.Contains("text " + Map + "Dialog/Anna/text: Thank you. The house is quiet at last.", shows[5]);
+        Assert.Contains("text " + Map + "Dialog/Ester/text: The cellar door was nailed", shows[4]);
+        Assert.Contains("text " + Map + "Dialog/Ester/text: Her bed in the attic", shows[5]);
+        Assert.Contains("text " + Map + "Dialog/Anna/text: This is my grandmother's house.", shows[6]);
+        Assert.Contains("text " + Map + "Dialog/Anna/text: Thank you. The house is quiet at last.", shows[7]);
         Assert.Equal("scene CaseScene", output.Split('\n').Last(l => l.StartsWith("scene ")).Trim());
 
         output = Play.Run(Play.Folder(), "CaseScene", keys);
