@@ -98,6 +98,11 @@ static class Program
                 Guard(() => InputField.Type(arg));
                 Engine.Step();
                 break;
+            case "window":
+                string[] size = arg.Split(' ');
+                Screen.SetResolution(int.Parse(size[0]), int.Parse(size[1]), false);
+                Engine.Step();
+                break;
             case "show":
                 Show();
                 break;
@@ -181,7 +186,8 @@ static class Program
         return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
     }
 
-    // The scene's visible texts, then the saved game.
+    // The scene's visible texts and the pictures it loaded (not the blank sprites), the main
+    // camera's rect, then the saved game.
     static void Show()
     {
         foreach (GameObject root in Engine.Roots())
@@ -192,6 +198,14 @@ static class Program
             foreach (TextMesh t in root.GetComponentsInChildren<TextMesh>())
                 if (t.gameObject.activeInHierarchy && t.color.a > 0 && t.text != "" && (t.GetComponent<MeshRenderer>() == null || t.GetComponent<MeshRenderer>().enabled))
                     Console.WriteLine("text " + PathOf(t.transform) + ": " + t.text.Replace('\n', ' '));
+            foreach (SpriteRenderer s in root.GetComponentsInChildren<SpriteRenderer>())
+                if (s.enabled && s.gameObject.activeInHierarchy && s.color.a > 0 && s.sprite != null && s.sprite.name != "blank")
+                    Console.WriteLine("image " + PathOf(s.transform));
+        }
+        if (Camera.main != null)
+        {
+            Rect r = Camera.main.rect;
+            Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "camera {0:0.###} {1:0.###} {2:0.###} {3:0.###}", r.x, r.y, r.width, r.height));
         }
         string saved = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
         if (File.Exists(saved))

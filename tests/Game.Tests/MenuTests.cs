@@ -3,8 +3,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
-using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class MenuTests
@@ -45,12 +43,16 @@ public class MenuTests
     [Fact]
     public void SplashShowsEachLogoInTurnThenLoads()
     {
-        Assert.Contains("scene Loading", Play.Run(Play.Folder(), "Splash", "wait 2.7"));
+        // no Logo/ folder: the game's own logo
+        string output = Play.Run(Play.Folder(), "Splash", "wait 1", "show", "wait 1.7");
+        Assert.True(output.IndexOf("image LOgo\n") >= 0 && output.IndexOf("image LOgo\n") < output.IndexOf("scene Loading"), output);
         string dir = Play.Folder();
         Directory.CreateDirectory(Path.Combine(dir, "Logo"));
         for (int i = 1; i <= 3; i++)
             File.WriteAllText(Path.Combine(dir, "Logo", "CompanyLogo" + i + ".png"), "logo");
-        Assert.DoesNotContain("scene Loading", Play.Run(dir, "Splash", "wait 6.3"));
+        output = Play.Run(dir, "Splash", "wait 0.2", "show", "wait 6.1");
+        Assert.Contains("image LOgo2\n", output);
+        Assert.DoesNotContain("scene Loading", output);
         Assert.Contains("scene Loading", Play.Run(dir, "Splash", "wait 6.7"));
     }
 
@@ -187,21 +189,14 @@ public class MenuTests
         Assert.DoesNotContain("profile_ANNA", Play.Saved(dir));
     }
 
-    // In the test's process: the window made 4:3 after the splash; the next scene's camera is
-    // letterboxed by the Test script kept on the splash camera.
+    // The window made 4:3 after the splash: the next scene's camera is letterboxed by the Test
+    // script kept on the splash camera.
     [Fact]
     public void LetterboxFitsEachScenesCameraTo16By9()
     {
-        Application.persistentDataPath = Play.Folder();
-        System.Type.GetType("Scenes, Host").GetMethod("Register").Invoke(null, null);
-        Engine.LoadScene("Splash");
-        Engine.Step();
-        Screen.SetResolution(1440, 1080, false);
-        SceneManager.LoadScene("Loading");
-        Engine.Step();
-        Engine.Step();
-        Screen.SetResolution(1920, 1080, true);
-        Rect rect = Camera.main.rect;
-        Assert.Equal((0, 0.125, 1, 0.75), (rect.x, System.Math.Round(rect.y, 4), rect.width, System.Math.Round(rect.height, 4)));
+        string output = Play.Run(Play.Folder(), "Splash", "window 1440 1080", "show", "wait 3", "show");
+        Assert.Contains("camera 0 0 1 1\n", output);
+        Assert.Contains("scene Loading", output);
+        Assert.Contains("camera 0 0.125 1 0.75\n", output);
     }
 }
