@@ -154,8 +154,9 @@ public class CaseTests
         Assert.True(profile.GetProperty("cases")[1].GetProperty("isOpen").GetBoolean());
         Assert.Equal(0, profile.GetProperty("endingSequence").GetInt32());
 
-        // the last case: the ending is due, and the office plays the ending chat, then EndingStory (case 2
-        // brought by hand to where case 1 stood: playing it would take minutes of game time)
+        // the last case: the ending is due, and the office plays the ending chat to its last line (its file, like
+        // every chat's, ends with a newline), then EndingStory (case 2 brought by hand to where case 1 stood:
+        // playing it would take minutes of game time)
         dir = Saved(Progress.Value[3]);
         JsonObject prefs = JsonNode.Parse(Play.Saved(dir)).AsObject(), last = JsonNode.Parse((string)prefs["profile_ANN"]).AsObject();
         last["cases"][1] = last["cases"][0].DeepClone();

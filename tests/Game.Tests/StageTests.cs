@@ -55,7 +55,7 @@ public class StageTests
     // Each start of the stage brings the next tutorial: run twice, closing tutorial 1, then 2,
     // then the commands and every listed item clicked by its name. The first run reads the item
     // that then fills the place of the first found; the evidence (listed first with this seed)
-    // goes last, so that the stage is won once. Shows: the list after the first find, the win panel.
+    // goes last. Shows: the list after the first find, the win panel.
     static string Win(string dir, string[] list, params string[] before)
     {
         string[] first = before.Concat(new[] { Click(list[1]), "wait 2", "show" }).ToArray();
@@ -91,6 +91,21 @@ public class StageTests
         Assert.Equal(total, FirstStage(dir).GetProperty("highScore").GetInt32());
         Assert.Equal(3, FirstStage(dir).GetProperty("star").GetInt32());
         Assert.Equal("[1,2,0]", Profile(dir).GetProperty("tutorials").ToString().Replace(" ", ""));
+    }
+
+    [Fact]
+    public void QuickFindsRefillTheListAndTheStageIsWonOnceWithItsTime()
+    {
+        // with this seed Old Key (the evidence), Pocket Watch, Broken Cup and Silver Ring are listed, Torn Letter not
+        string output = Reach(Play.Folder(), "wait 1.1", "click Tutorials/Tutorial1", Click("Pocket Watch"), Click("Broken Cup"), "wait 2", "show",
+            Click("Old Key"), Click("Silver Ring"), Click("Torn Letter"), "wait 1.85", "click HiddenObjectManage", "show", "wait 7");
+        string[] shows = Shows(output);
+        // two found at once: the unlisted item takes the place of the first
+        Assert.Equal(new[] { "Old Key", "Torn Letter", null, "Silver Ring" }, List(shows[0]));
+        // the evidence still fading when the last item is found: one win; a click during the count-up shows the time too
+        Assert.Single(Regex.Matches(output, "sound upgrade"));
+        Assert.Equal("1000", Text(shows[1], "WinPanel/Score"));
+        Assert.Equal("00:05", Text(shows[1], "WinPanel/Time"));
     }
 
     [Fact]

@@ -295,6 +295,7 @@ public class ProfileController : MonoBehaviour
         if (!Data.instance.LoadProfile(Id))
         {
             print("gagal" + Id);
+            return;
         }
 
         ProfileText.text = "Welcome, " + Data.instance.activeProfile.name + "!";

@@ -9,6 +9,7 @@ public class Magnify : MonoBehaviour
     Image magnifyImage, cameraImage;
 
     Texture2D image;
+    Sprite sprite;
 
     // Use this for initialization
     void Start()
@@ -58,6 +59,7 @@ public class Magnify : MonoBehaviour
         RenderTexture.active = temp;
 
         Image img = magnifyImage.gameObject.activeInHierarchy ? magnifyImage : cameraImage;
-        img.sprite = Sprite.Create(image, new Rect(0, 0, image.width, image.height), new Vector2(0.5f, 0.5f));
+        Destroy(sprite);
+        img.sprite = sprite = Sprite.Create(image, new Rect(0, 0, image.width, image.height), new Vector2(0.5f, 0.5f));
     }
 }

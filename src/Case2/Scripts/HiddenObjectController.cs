@@ -53,6 +53,7 @@ public class HiddenObjectController : MonoBehaviour
     float cdTimeWrong;
     int wrongClick;
     float timeghost;
+    bool won;
 
     #region Get Set
 
@@ -363,6 +364,7 @@ public class HiddenObjectController : MonoBehaviour
         {
             p.Play();
         }
+        g.transform.DOMove(g.transform.position, 1f).OnComplete(() => listParticleDeactive.Add(g));
         SoundMaster.Instance.playSfx("hint");
         hintText.text = numberHint.ToString();
 
@@ -450,9 +452,9 @@ public class HiddenObjectController : MonoBehaviour
                 particleStar.GetComponent<ParticleSystem>().Play();
             })
             .OnComplete(()=>{
-                if(listText.Length <= items_list.Count){
-                    for(int i=1; i <= listText.Length; i++){
-                        string str = items_list[listText.Length-i].name;
+                if(items_list.Exists(s => Array.FindIndex(listText, t => t.text == s.name) < 0)){
+                    for(int i=1; i <= items_list.Count; i++){
+                        string str = items_list[items_list.Count-i].name;
                         if(Array.FindIndex(listText, s=>s.text == str)<0){
                             text.text = str;
                         }
@@ -463,6 +465,7 @@ public class HiddenObjectController : MonoBehaviour
                 text.color = new Color(1f, 1f,1f);
                 particleStar.transform.SetParent(null);
                 particleStar.GetComponent<ParticleSystem>().Stop();
+                listParticleDeactive.Add(particleStar);
                 
                 if(!item.isEvidence){
                     Destroy(goItem);
@@ -509,6 +512,9 @@ public class HiddenObjectController : MonoBehaviour
     }
 
     void win(){
+        if (won)
+            return;
+        won = true;
         if (enabled)
         {
             manager.Win();

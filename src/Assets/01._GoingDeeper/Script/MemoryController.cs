@@ -108,6 +108,7 @@ public class MemoryController : MiniGame
 
     public void EndGame()
     {
+        enabled = false;
         for(int i = 0; i < cards.Length; i++)
         {
             var card = cards[i];

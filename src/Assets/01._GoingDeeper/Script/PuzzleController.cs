@@ -74,6 +74,7 @@ public class PuzzleController : MiniGame
 
     public void EndGame()
     {
+        enabled = false;
         
         for (int i = 0; i < pieces.Length; i++)
         {

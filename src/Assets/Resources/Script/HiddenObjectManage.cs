@@ -380,6 +380,7 @@ public class HiddenObjectManage : MonoBehaviour
 		winPanel.transform.Find ("Bonus Fast Find").GetComponent<Text> ().text = bonusFast.ToString ();
 		winPanel.transform.Find ("Bonus Hint").GetComponent<Text> ().text = bonusHint.ToString ();
 		winPanel.transform.Find ("Total Score").GetComponent<Text> ().text = total.ToString ();
+		winPanel.transform.Find ("Time").GetComponent<Text> ().text = Mathf.FloorToInt (controller.PlayTime / 60).ToString ("00") + ":" + Mathf.FloorToInt (controller.PlayTime % 60).ToString ("00");
 
 		for (int i = Data.instance.activeProfile.CurrentCase.CurrentArea.CurrentStage.Star; i > 0; i--) {
 			Transform star = winPanel.transform.Find ("star_panel").Find ("star" + i);

@@ -28,7 +28,7 @@ public class DialogCase : MonoBehaviour {
 		dialogCode = code;
 		hasClient = false;
 		TextAsset ass = (TextAsset)Resources.Load ("Texts/OfficeChat/"+code);
-		dialogs = ass.text.Split ('\n');
+		dialogs = ass.text.Split (new char[] {'\n'}, System.StringSplitOptions.RemoveEmptyEntries);
 
 		//hitung client
 		string now = "";
@@ -100,7 +100,7 @@ public class DialogCase : MonoBehaviour {
 	}
 
 	void nextStory(){
-		string[] sent = dialogs [id].Split (':');
+		string[] sent = dialogs [id].Split (new char[] {':'}, 2);
 		SpriteRenderer spBallon = transform.Find ("ballon").GetComponent<SpriteRenderer>();
 		if (sent [0] != "Ester") {
 			spBallon = transform.Find ("ballon_client").GetComponent<SpriteRenderer>();

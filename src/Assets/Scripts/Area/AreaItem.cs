@@ -154,7 +154,6 @@ public class AreaItem : MonoBehaviour {
 			Vector3 pos = item.firstPos;
 			item.transform.DOMoveY(pos.y-0.2f, 0.5f).OnComplete(()=>{
 				item.transform.position = pos;
-			}).OnComplete(()=>{
 				item.GetComponent<Collider2D>().enabled = false;
 			});
 

@@ -26,6 +26,7 @@ public class DialogArea : MonoBehaviour {
     
     public void PlayStory(){
 		gameObject.SetActive (true);
+		chatCode = null;
 		TextAsset ta = storyXml;
 		XmlDocument xml = new XmlDocument ();
 		xml.LoadXml (ta.text);
@@ -55,7 +56,9 @@ public class DialogArea : MonoBehaviour {
 		chatDialog = new List<string>();
 		string[] lines = ta.text.Split(new char[]{'\n'});
 		for (int i=0;i<lines.Length;i++) {
-			string[] splt = lines[i].Split (new char[]{':'});
+			string[] splt = lines[i].Split (new char[]{':'}, 2);
+			if (splt.Length < 2)
+				continue;
 			chatActors.Add (splt [0]);
 			chatDialog.Add (splt [1]);
 		}
@@ -193,6 +196,14 @@ public class DialogArea : MonoBehaviour {
 			}
 		}
 		currentConv = currentStory.SelectNodes ("conv");
+		chatActors = new List<string>();
+		chatDialog = new List<string>();
+		foreach (XmlNode conv in currentConv) {
+			string[] splt = conv.InnerText.Split (new char[]{':'}, 2);
+			chatActors.Add (splt [0]);
+			chatDialog.Add (splt [1]);
+		}
+		id = 0;
 		next ();
 	}
 
@@ -245,7 +256,10 @@ public class DialogArea : MonoBehaviour {
         {
             storyTweening.Complete(true);
         }
-        endingDialog();
+        if (chatCode == null)
+            showStory();
+        else
+            endingDialog();
 	}
 
 	void Start(){

@@ -4,6 +4,7 @@ using UnityEngine.SceneManagement;
 public class Test : MonoBehaviour
 {
     private int id;
+    private Camera cam;
     float newAspectRatio = 16f / 9f;
 
     void Start()
@@ -13,9 +14,10 @@ public class Test : MonoBehaviour
     }
     void Update()
     {
-        if (id != SceneManager.GetActiveScene().buildIndex)
+        if (id != SceneManager.GetActiveScene().buildIndex || cam != Camera.main)
         {
             id = SceneManager.GetActiveScene().buildIndex;
+            cam = Camera.main;
             float scaleheight = newAspectRatio / Camera.main.aspect;
             if (scaleheight < 1.0f)
             {

@@ -130,6 +130,8 @@ public class MenuController : MonoBehaviour {
 		{
 			GameObject panel = highPanel.transform.Find("Panel").GetChild(0).gameObject;
 			GameObject pre = panel.transform.GetChild (0).gameObject;
+			for (int i = 1; i < panel.transform.childCount; i++)
+				Destroy (panel.transform.GetChild (i).gameObject);
 			panel.transform.DetachChildren ();
 			pre.transform.SetParent (panel.transform);
 			Highscore[] list = Data.instance.listHighScore;

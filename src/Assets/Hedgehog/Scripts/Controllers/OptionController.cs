@@ -90,7 +90,7 @@ public class OptionController : MonoBehaviour {
 
 	public void sfxVolume(){
 		Option.Instance.sfx = sfx.GetComponentInChildren<Slider> ().value;
-		SoundMaster.Instance.setSfxVolume (Option.Instance.sfx);
+		SoundMaster.Instance.setSfxVolume (Option.Instance.sfx_active ?  Option.Instance.sfx : 0);
 		if (sfx.GetComponentInChildren<Slider> ().value == sfx.GetComponentInChildren<Slider> ().minValue) {
 
 			sfx.transform.Find("min").GetComponent<Button> ().interactable = false;
@@ -154,7 +154,7 @@ public class OptionController : MonoBehaviour {
 
 	public void musicVolume(){
 		Option.Instance.music = music.GetComponentInChildren<Slider> ().value;
-		SoundMaster.Instance.setMusicVolume (Option.Instance.music);
+		SoundMaster.Instance.setMusicVolume (Option.Instance.music_active ?  Option.Instance.music : 0);
 		if (music.GetComponentInChildren<Slider> ().value == music.GetComponentInChildren<Slider> ().minValue) {
 
 			music.transform.Find("min").GetComponent<Button> ().interactable = false;
