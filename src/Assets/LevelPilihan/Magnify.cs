@@ -42,11 +42,11 @@ public class Magnify : MonoBehaviour
             worldPos.z = magnifyCamera.transform.position.z;
 
             magnifyCamera.transform.position = worldPos;
-            test();
+            RenderView();
         }
     }
 
-    void test()
+    void RenderView()
     {
         RenderTexture temp = RenderTexture.active;
         RenderTexture.active = magnifyCamera.targetTexture;

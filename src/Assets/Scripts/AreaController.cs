@@ -576,8 +576,8 @@ public class AreaController : MonoBehaviour
                     T.text = "Earn " + (item.StarNeed - Mathf.Clamp(stars, 0, item.StarNeed)) + " more";
                 }
 
-                SpriteRenderer[] sprrrs = item.transform.Find("light").Find("lock").GetComponentsInChildren<SpriteRenderer>();
-                foreach (SpriteRenderer sp in sprrrs)
+                SpriteRenderer[] sprites = item.transform.Find("light").Find("lock").GetComponentsInChildren<SpriteRenderer>();
+                foreach (SpriteRenderer sp in sprites)
                 {
                     sp.color = Color.white;
                 }

@@ -522,11 +522,11 @@ public class HiddenObjectController : MonoBehaviour
         }
         else
         {
-            StartCoroutine(winNumerator());
+            StartCoroutine(winEnumerator());
         }
     }
 
-    IEnumerator winNumerator()
+    IEnumerator winEnumerator()
     {
         float timer = 0;
         while (timer < 1f)

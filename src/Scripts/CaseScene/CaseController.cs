@@ -118,10 +118,10 @@ public class CaseController : MonoBehaviour
 
         for (int i=0; i<items.Length; i++){
             var sr = items[i].GetComponent<SpriteRenderer>();
-            var collider = sr.GetComponent<Collider2D>().enabled;
+            var colliderEnabled = sr.GetComponent<Collider2D>().enabled;
             sr.GetComponent<Collider2D>().enabled = false;
             var c = sr.color;
-            sr.DOFade(c.a, 0.5f).SetDelay(i * 0.1f).OnStart(()=>{SoundMaster.Instance.playSfx("cring");}).OnComplete(()=>{sr.GetComponent<Collider2D>().enabled = collider;});
+            sr.DOFade(c.a, 0.5f).SetDelay(i * 0.1f).OnStart(()=>{SoundMaster.Instance.playSfx("cring");}).OnComplete(()=>{sr.GetComponent<Collider2D>().enabled = colliderEnabled;});
             c.a = 0;
             sr.color = c;
         }
