@@ -8,7 +8,7 @@ public class Data
 {
     const string DATA_KEY = "data";
     const string PROFILE_KEY = "profile_";
-    const int MAX_PROFILES = 6;
+    public const int MAX_PROFILES = 6;
 
     public string[] listProfiles = new string[0];
     public int activeIndex = -1;

@@ -123,7 +123,7 @@ public class ProfileController : MonoBehaviour
             }
         }
 
-        if(Data.instance.listProfiles.Length < 6)
+        if(Data.instance.listProfiles.Length < Data.MAX_PROFILES)
         {
             ListPanel.transform.Find("New Button").GetComponent<Button>().interactable = true;
         }
@@ -440,7 +440,7 @@ public class ProfileController : MonoBehaviour
             BlockPanel.transform.SetSiblingIndex(ListPanel.transform.GetSiblingIndex() - 1);
         }
 
-        if (Data.instance.listProfiles.Length == 6)
+        if (Data.instance.listProfiles.Length == Data.MAX_PROFILES)
         {
             ListPanel.transform.Find("New Button").GetComponent<Button>().interactable = false;
             
@@ -572,7 +572,7 @@ public class ProfileController : MonoBehaviour
             BlockPanel.transform.SetSiblingIndex(ListPanel.transform.GetSiblingIndex() - 1);
         }
 
-        if (Data.instance.listProfiles.Length < 6)
+        if (Data.instance.listProfiles.Length < Data.MAX_PROFILES)
         {
             ListPanel.transform.Find("New Button").GetComponent<Button>().interactable = true;
         }
