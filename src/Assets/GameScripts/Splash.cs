@@ -118,7 +118,6 @@ public class Splash : MonoBehaviour
 
     string GetLogoPath(string path, int index)
     {
-        string defaultStr = string.Empty;
         string[] extensions = { ".jpg", ".jpeg", ".png" };
         for (int i = 0; i < extensions.Length; ++i)
         {
@@ -128,14 +127,13 @@ public class Splash : MonoBehaviour
                 return tempSearch;
             }
         }
-        return defaultStr;
+        return string.Empty;
     }
     Sprite LoadSprite(string path)
     {
-        Sprite sprite = new Sprite();
         Texture2D texture = LoadTexture(path);
 
-        sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100.0f);
+        Sprite sprite = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100.0f);
         return sprite;
     }
     Texture2D LoadTexture(string path)

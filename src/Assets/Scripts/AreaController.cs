@@ -714,10 +714,8 @@ public class AreaController : MonoBehaviour
 
     string splitString(string source)
     {
-        string result = source;
-
         string[] ss = source.Split(" "[0]);
-        result = string.Empty;
+        string result = string.Empty;
 
         string total = string.Empty;
         for (int i = 0; i < ss.Length; i++)

@@ -78,9 +78,7 @@ public class PuzzleController : MiniGame
         
         for (int i = 0; i < pieces.Length; i++)
         {
-            PiecePuzzle p = pieces[i];
-
-            Destroy(p.gameObject);
+            Destroy(pieces[i].gameObject);
         }
 
         var sp = Instantiate(transform.Find("percament").gameObject).GetComponent<SpriteRenderer>();

@@ -130,7 +130,6 @@ public class HiddenObjectManage : MonoBehaviour
 					SoundMaster.Instance.playSfx ("camera");
 					var sprR = ghostFound.transform.GetChild (2).GetComponent<SpriteRenderer> ();
                     sprR.DOFade (60 / 255f, 0.5f).SetLoops (2, LoopType.Yoyo).OnComplete (() => {
-						var textObj = ghostFound.GetComponentInChildren<TextMesh> ();
 						var textevidence = ghostFound.transform.GetChild (1).GetComponent<SpriteRenderer> ();
 						textevidence.GetComponent<Renderer> ().sortingOrder = 70;
 						textevidence.sprite = ghostcapture;
@@ -201,8 +200,7 @@ public class HiddenObjectManage : MonoBehaviour
 		}
 
 		if (!ghostGO.gameObject.activeSelf) {
-			var gh = ghostGO.GetComponent<Ghost> ();
-			ghost = gh;
+			ghost = ghostGO.GetComponent<Ghost> ();
 			controller.setTimeGhost (-1f);
                 ghost.startAnim();
 		}
@@ -217,7 +215,6 @@ public class HiddenObjectManage : MonoBehaviour
 	{
 		ghostFound.SetActive (true);
 		SoundMaster.Instance.playSfx ("evidencefound");
-		var textObj = ghostFound.GetComponentInChildren<TextMesh> ();
 		var textevidence = ghostFound.transform.GetChild (1).GetComponent<SpriteRenderer> ();
 		textevidence.GetComponent<Renderer> ().sortingOrder = 70;
 		textevidence.sprite = evidencesp;

@@ -165,9 +165,8 @@ public class DialogCase : MonoBehaviour {
 	}
 
 	string splitString(string source){
-		string s = source;
 		string[] a = source.Split (' ');
-		s = "";
+		string s = "";
 		string txt = "";
 		for (int i = 0; i < a.Length; ++i) {
 			string b = a[i]+" ";

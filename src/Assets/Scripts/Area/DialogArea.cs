@@ -27,9 +27,8 @@ public class DialogArea : MonoBehaviour {
     public void PlayStory(){
 		gameObject.SetActive (true);
 		chatCode = null;
-		TextAsset ta = storyXml;
 		XmlDocument xml = new XmlDocument ();
-		xml.LoadXml (ta.text);
+		xml.LoadXml (storyXml.text);
 		story = xml.FirstChild.SelectNodes ("case") [Data.instance.activeProfile.currentCase];
         idComplete = new List<int>();
 		showStory ();
@@ -284,9 +283,8 @@ public class DialogArea : MonoBehaviour {
 	}
 
 	string splitString(string source){
-		string result = source;
 		string[] spl = source.Split (new char[]{' '});
-		result = string.Empty;
+		string result = string.Empty;
 		string checker = string.Empty;
 		for (int i = 0; i < spl.Length; i++) {
 			string word = spl [i] + " ";
