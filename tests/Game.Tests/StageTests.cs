@@ -1,4 +1,4 @@
-// Tests of the hidden-object stage (J10, J11, J12, its cheat keys) and the item check tool (J19), played through the host.
+// Plays the hidden-object stage (items, ghost capture, magnifier, cheat keys) and the item check tool (Checking).
 using System.Linq;
 using System.Text.Json;
 using System.Text.RegularExpressions;
@@ -71,7 +71,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J10_ItemsFoundByTheirListedNamesScoreAndTheWinIsSaved()
+    public void ItemsFoundByTheirListedNamesScoreAndTheWinIsSaved()
     {
         string dir = Play.Folder();
         string[] shows = Shows(Reach(dir, "wait 1.1", "show", "wait 2", "show"));
@@ -119,7 +119,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J11_GhostCaughtWithTheCameraScoresAndIsSaved()
+    public void GhostCaughtWithTheCameraScoresAndIsSaved()
     {
         string dir = Play.Folder();
         string[] list = List(Shows(Reach(dir, "wait 1.1", "show"))[0]);
@@ -148,7 +148,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J12_MagnifierFollowsTheMouseUntilAClick()
+    public void MagnifierFollowsTheMouseUntilAClick()
     {
         string output = Reach(Play.Folder(), "wait 1.1", "click Tutorials/Tutorial1", "button Magnify", "hover GhostFound/Photo", "click GhostFound/Photo", "hover " + Items.TrimEnd('/'));
         // Magnify prints the mouse, the canvas size, the screen, then where the lens goes
@@ -170,7 +170,7 @@ public class StageTests
     }
 
     [Fact]
-    public void J19_CheckingWalksTheItemsOfTheStages()
+    public void CheckingWalksTheItemsOfTheStages()
     {
         var commands = new[] { "wait 0.1" }.Concat(Enumerable.Repeat(new[] { "button Next", "show" }, 13).SelectMany(c => c)).ToArray();
         string[] names = Regex.Matches(Play.Run(Play.Folder(), "Checking", commands), "text Canvas/Name: ([^\n]*)").Select(m => m.Groups[1].Value).ToArray();
